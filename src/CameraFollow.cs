@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class CameraFollow : MonoBehaviour {
-	public PlayerControl pc;
+	public JetController pc;
 	// Update is called once per frame
 	public void Update () {
 	

@@ -90,3 +90,5 @@ public class GestureDetect : MonoBehaviour {
 
 
 }
+
+public enum MyGestures { NONE, LEFT, RIGTH }

@@ -52,12 +52,11 @@ public class HighScoreWall : MonoBehaviour {
 	// Use this for initialization
 	IEnumerator Start () {
 
-		// Two frames pass before reading PlayerControl.playerTransform, giving the scene time to
-		// assign it.
+		// Two frames pass before reading the jet's transform, giving the scene time to assign it.
 		yield return new WaitForEndOfFrame ();
 		yield return new WaitForEndOfFrame ();
 
-		target = PlayerControl.playerTransform;
+		target = JetController.JetC.transform;
 
 	
 	}

@@ -19,10 +19,13 @@ public class HighScoreWallGenerator : MonoBehaviour {
 	void Update () {
 
 	
-		if (GameManager.CurrentState == GameManager.GameState.Playing) {
+		if (JetController.JetC) {
 
-			// targetUserId rises past the end of gameUsers once every user is passed, and indexing
-			// gameUsers then fails.
+			// Compares only while a user is left to pass; with no download there is none.
+			if (!DownloadLeadersBoardData.LeadersBoardDownloader || targetUserId >= DownloadLeadersBoardData.LeadersBoardDownloader.gameUsers.Count) {
+				return;
+			}
+
 			string userName = DownloadLeadersBoardData.LeadersBoardDownloader.gameUsers [targetUserId];
 
 			// Scores are kept as strings and must parse as integers.
@@ -31,7 +34,7 @@ public class HighScoreWallGenerator : MonoBehaviour {
 
 			Debug.LogError (userScore);
 
-			if (userScore < GameManager.LevelManager.TotalDistance) {
+			if (userScore < GameGestor.dis) {
 
 				NotificationManager.Notification.PlayerDefeated (LeaderBoardData.LeaderBoardScores["global"][userName]["name"], LeaderBoardData.LeaderBoardPhotos [userName]);
 

@@ -143,6 +143,11 @@ public class JetController : MonoBehaviour {
 
 	}
 
+	public float GetSteerInput(){
+
+		return UInput.MyInput.GetAxis (Axis.HORIZOTAL);
+	}
+
 
 	float angVelX;
 

@@ -66,3 +66,5 @@ public class UInput : MonoBehaviour {
 	}
 
 }
+
+public enum Axis { HORIZOTAL, VERTICAL }
