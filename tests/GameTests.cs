@@ -287,12 +287,14 @@ public class GameTests {
 	public void TheLeaderboardScreenListsHighestFirst () {
 		Accounts (("1", "Ann", 300), ("2", "Bob", 500));
 		Load ("MainMenu");
-		Frames (2);
-		MainMenu.Menu.ShowLeadersBoard ();
 		Frames (3);
+		// Ann now leads the global board, though stored after Bob.
+		LeaderBoardData.LeaderBoardScores["global"]["1"]["score"] = "900";
+		MainMenu.Menu.ShowLeadersBoard ();
+		Frames (1);
 		LeadersBoardManager board = Find<LeadersBoardManager> ();
-		Assert.Equal ("1. Bob 500\n2. Ann 300\n", board.global.text);
-		Assert.Equal (board.global.text, board.social.text);
+		Assert.Equal ("1. Ann 900\n2. Bob 500\n", board.global.text);
+		Assert.Equal ("1. Bob 500\n2. Ann 300\n", board.social.text);
 	}
 
 	[Fact]
@@ -305,6 +307,7 @@ public class GameTests {
 		NotificationManager notice = NotificationManager.Notification;
 		Assert.True (RunUntil (() => notice.playerNameText.text != null, 200));
 		Assert.Equal ("Bob", notice.playerNameText.text);
+		Assert.True (GameGestor.dis > 20);
 		Assert.True (RunUntil (() => notice.playerNameText.text == "Cid", 200));
 		Assert.Same (LeaderBoardData.LeaderBoardPhotos["3"], notice.playerPhotoContainer.texture);
 
