@@ -338,7 +338,7 @@ namespace UnityEngine {
 			frame++;
 			Time.deltaTime = 0.02f * Time.timeScale;
 			Time.time += Time.deltaTime;
-			foreach (MonoBehaviour b in Behaviours ().Where (b => !b.started)) {
+			foreach (MonoBehaviour b in Live<MonoBehaviour> ().Where (b => !b.started)) {
 				b.started = true;
 				if (Send (b, "Start") is IEnumerator routine) {
 					b.StartCoroutine (routine);
@@ -392,12 +392,13 @@ namespace UnityEngine {
 
 		static bool Alive (Component c) { return c && c.gameObject.Live; }
 
-		static List<MonoBehaviour> Behaviours () {
-			return scene.Where (g => g.Live).SelectMany (g => g.components.OfType<MonoBehaviour> ()).ToList ();
+		// The components of that type on the scene's active objects, as they stand now.
+		static List<T> Live<T> () {
+			return scene.Where (g => g.Live).SelectMany (g => g.components.OfType<T> ()).ToList ();
 		}
 
 		static void Broadcast (string message) {
-			foreach (MonoBehaviour b in Behaviours ()) {
+			foreach (MonoBehaviour b in Live<MonoBehaviour> ()) {
 				if (b.started && Alive (b)) {
 					Send (b, message);
 				}
@@ -453,14 +454,14 @@ namespace UnityEngine {
 		// Moves each rigidbody, then sends OnCollisionEnter, Stay and Exit for colliders that touch one.
 		static void Physics () {
 			float dt = Time.deltaTime;
-			foreach (Rigidbody rb in scene.Where (g => g.Live).Select (g => g.GetComponent<Rigidbody> ()).Where (rb => rb != null)) {
+			foreach (Rigidbody rb in Live<Rigidbody> ()) {
 				if (rb.useGravity) {
 					rb.velocity.y -= 9.81f * dt;
 				}
 				Vector3 p = rb.transform.position;
 				rb.transform.position = new Vector3 (p.x + rb.velocity.x * dt, p.y + rb.velocity.y * dt, p.z + rb.velocity.z * dt);
 			}
-			List<Collider> all = scene.Where (g => g.Live).SelectMany (g => g.components.OfType<Collider> ()).ToList ();
+			List<Collider> all = Live<Collider> ();
 			List<bool> body = all.Select (c => c.GetComponent<Rigidbody> () != null).ToList ();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)> ();
 			for (int i = 0; i < all.Count; i++) {
