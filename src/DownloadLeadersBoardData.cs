@@ -94,6 +94,8 @@ public class DownloadLeadersBoardData : MonoBehaviour
         if (!www.isDone || !string.IsNullOrEmpty(www.error))
         {
             Debug.LogError("Load Failed");
+            // A failed photo still counts, so the count can reach PhotosToDOwnload.
+            LeaderBoardData.PhotosDownloaded += 1;
             yield break;
         }
         

@@ -262,8 +262,8 @@ public class FloorGenerator : MonoBehaviour {
 
 			yield return new WaitForEndOfFrame ();
 
-			// Records the last row's z, so the next block picks up near this one's end.
-			lastZPos = iZ;
+			// Records the next row's z, so the next block starts past this one's last row.
+			lastZPos = iZ + randomY;
 
 		}
 

@@ -32,7 +32,7 @@ public class GestureDetect : MonoBehaviour {
 	
 	}
 	
-	void FixedUpdate () {
+	void Update () {
 
 
 		if (Input.touches.Length != 0) {

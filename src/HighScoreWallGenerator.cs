@@ -36,7 +36,7 @@ public class HighScoreWallGenerator : MonoBehaviour {
 
 			if (userScore < GameGestor.dis) {
 
-				NotificationManager.Notification.PlayerDefeated (LeaderBoardData.LeaderBoardScores["global"][userName]["name"], LeaderBoardData.LeaderBoardPhotos [userName]);
+				NotificationManager.Notification.PlayerDefeated (LeaderBoardData.LeaderBoardScores["global"][userName]["name"], LeaderBoardData.LeaderBoardPhotos.ContainsKey (userName) ? LeaderBoardData.LeaderBoardPhotos [userName] : null);
 
 				targetUserId ++;
 

@@ -20,7 +20,6 @@ public class GameTests {
 
 	static GameTests () {
 		Scenes.Register ();
-		WWW.fetch = FB.Graph;
 		Screen.width = 800;
 		Screen.height = 480;
 		Host.AddScene ("Empty", () => { });
@@ -30,6 +29,7 @@ public class GameTests {
 	public GameTests () {
 		Load ("Empty");
 		Time.timeScale = 1;
+		WWW.fetch = FB.Graph;
 		Input.touches = new Touch[0];
 		FB.Accounts.Clear ();
 		FB.IsLoggedIn = false;
@@ -52,6 +52,11 @@ public class GameTests {
 				Services.ScoreBoardService.SaveUserScore ("DangerRushNormal", id, score, null);
 			}
 		}
+	}
+
+	// That account's photo request fails, as on a network error.
+	static void PhotoFails (string id) {
+		WWW.fetch = url => url.Contains (id + "/picture") ? throw new Exception ("timed out") : FB.Graph (url);
 	}
 
 	static void Load (string scene) {
@@ -284,8 +289,9 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void TheLeaderboardScreenListsHighestFirst () {
+	public void TheLeaderboardScreenListsHighestFirstThoughAPhotoFails () {
 		Accounts (("1", "Ann", 300), ("2", "Bob", 500));
+		PhotoFails ("2");
 		Load ("MainMenu");
 		Frames (3);
 		// Ann now leads the global board, though stored after Bob.
@@ -298,8 +304,9 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void PassingScoresShowsEachUserLowestFirstAndNothingAfterTheLast () {
+	public void PassingScoresShowsEachUserLowestFirstWithOrWithoutAPhotoAndNothingAfterTheLast () {
 		Accounts (("1", "Ann", 0), ("2", "Bob", 20), ("3", "Cid", 40));
+		PhotoFails ("2");
 		Load ("MainMenu");
 		Frames (3);
 		Load ("Game");
@@ -307,6 +314,7 @@ public class GameTests {
 		NotificationManager notice = NotificationManager.Notification;
 		Assert.True (RunUntil (() => notice.playerNameText.text != null, 200));
 		Assert.Equal ("Bob", notice.playerNameText.text);
+		Assert.Null (notice.playerPhotoContainer.texture);
 		Assert.True (GameGestor.dis > 20);
 		Assert.True (RunUntil (() => notice.playerNameText.text == "Cid", 200));
 		Assert.Same (LeaderBoardData.LeaderBoardPhotos["3"], notice.playerPhotoContainer.texture);
